@@ -6,8 +6,6 @@ using Terraria.GameInput;
 using Terramatica.Controls;
 using Terraria.Localization;
 using Terramatica.Managers;
-using Terraria.Audio;
-using Terraria.DataStructures;
 using Terramatica.Systems;
 
 namespace Terramatica

@@ -114,6 +114,10 @@ namespace Terramatica.UI
                 // Load schematic when clicked
                 schematicPanel.OnLeftClick += (evt, element) =>
                 {
+                    // A click on the delete button reaches this handler too; only a click on the row
+                    // itself or its name loads.
+                    if (evt.Target != element && evt.Target != schematicText)
+                        return;
                     // The listed names have no extension, so the extension is added back before
                     // loading.
                     SchematicManager.LoadSchematic(fileName + ".gz");
@@ -139,7 +143,7 @@ namespace Terramatica.UI
                 deleteButton.Append(deleteText);
 
                 // The delete button sits inside the row, so a click here also reaches the row's
-                // handler.
+                // handler, which ignores it.
                 deleteButton.OnLeftClick += (evt, elm) =>
                 {
                     if (SchematicManager.DeleteSchematicFile(fileName))
