@@ -72,13 +72,11 @@ namespace Terraria.ModLoader
 
     public class ModKeybind
     {
-        public string Name { get; }
         /// <summary>The key it is bound to: its default, as nothing here rebinds it.</summary>
         public string Key { get; }
 
-        internal ModKeybind(string name, string key)
+        internal ModKeybind(string key)
         {
-            Name = name;
             Key = key;
         }
 
@@ -88,7 +86,7 @@ namespace Terraria.ModLoader
 
     public static class KeybindLoader
     {
-        public static ModKeybind RegisterKeybind(Mod mod, string name, string defaultBinding) => new ModKeybind(name, defaultBinding);
+        public static ModKeybind RegisterKeybind(Mod mod, string name, string defaultBinding) => new ModKeybind(defaultBinding);
     }
 
     public static class ModContent

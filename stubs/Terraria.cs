@@ -154,8 +154,9 @@ namespace Terraria
         {
             MouseScreen = mouse;
             MouseWorld = mouse + screenPosition;
-            Player.tileTargetX = MouseWorld.ToTileCoordinates().X;
-            Player.tileTargetY = MouseWorld.ToTileCoordinates().Y;
+            Point target = MouseWorld.ToTileCoordinates();
+            Player.tileTargetX = target.X;
+            Player.tileTargetY = target.Y;
             mouseLeft = click;
             pressedKey = key;
             keyState = Enum.TryParse(key, out Keys down) ? new KeyboardState(down) : new KeyboardState();
