@@ -122,10 +122,6 @@ namespace Terramatica.UI
             {
                 PlayerInput.WritingText = true;
                 Main.instance.HandleIME();
-
-                // Update input text
-                string input = Main.GetInputText(_text,false);
-                SetText(input);
             }
 
             string displayString = _text;
