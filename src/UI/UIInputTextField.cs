@@ -112,10 +112,10 @@ namespace Terramatica.UI
 
         protected override void DrawSelf(SpriteBatch spriteBatch)
         {
-            CalculatedStyle innerDimensions = GetDimensions();
+            CalculatedStyle dimensions = GetDimensions();
 
             // Draw background
-            Utils.DrawInvBG(spriteBatch, innerDimensions.X, innerDimensions.Y, innerDimensions.Width, innerDimensions.Height, new Color(63, 65, 151, 255) * 0.7f);
+            Utils.DrawInvBG(spriteBatch, dimensions.X, dimensions.Y, dimensions.Width, dimensions.Height, new Color(63, 65, 151, 255) * 0.7f);
 
             // Set focus flags for keyboard input
             if (_focused)
@@ -127,26 +127,26 @@ namespace Terramatica.UI
             string displayString = _text;
             Color textColor = Color.White;
             // Marks real text as opposed to the hint; the cursor is never drawn over the hint.
-            bool flag = true;
+            bool hasText = true;
 
             // If there is no text, display the hint text
             if (displayString.Length == 0)
             {
                 displayString = _hintText;
                 textColor = Color.Gray;
-                flag = false;
+                hasText = false;
             }
 
             // Calculate text position
             Vector2 textSize = FontAssets.MouseText.Value.MeasureString(displayString);
             // The added 5 pixels sit the text a little below true vertical centre.
-            Vector2 pos = innerDimensions.Position() + new Vector2(PaddingLeft, (innerDimensions.Height - textSize.Y) * 0.5f + 5);
+            Vector2 pos = dimensions.Position() + new Vector2(PaddingLeft, (dimensions.Height - textSize.Y) * 0.5f + 5);
 
             // Draw the text
             spriteBatch.DrawString(FontAssets.MouseText.Value, displayString, pos, textColor);
 
             // Draw cursor if focused
-            if (_focused && flag)
+            if (_focused && hasText)
             {
                 // Blinks the cursor: 20 frames on, 20 frames off, counted from _tick.
                 if (_tick / 20 % 2 == 0)
