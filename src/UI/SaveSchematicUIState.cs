@@ -58,11 +58,11 @@ namespace Terramatica.UI
 
             // Total width of both buttons plus a 10 pixel gap; starting at minus half of it
             // centres the pair.
-            float saveWidth = saveButton.GetOuterDimensions().Width + cancelButton.GetOuterDimensions().Width + 10;
+            float buttonsWidth = saveButton.GetOuterDimensions().Width + cancelButton.GetOuterDimensions().Width + 10;
 
 
             saveButton.Top.Set(80f, 0f);
-            saveButton.Left.Set(-saveWidth / 2, 0.5f);
+            saveButton.Left.Set(-buttonsWidth / 2, 0.5f);
             // The base colour is captured once so mouse-out can restore it after the hover tint.
             Color saveButtonColor = saveButton.BackgroundColor;
             saveButton.OnMouseOver += (evt, elm) => ((UIPanel)elm).BackgroundColor = Color.Lerp(saveButtonColor, Color.White, 0.5f);
@@ -72,7 +72,7 @@ namespace Terramatica.UI
 
             cancelButton.Top.Set(80f, 0f);
             // Cancel sits right after the save button plus the same 10 pixel gap.
-            cancelButton.Left.Set(-saveWidth / 2 + saveButton.GetOuterDimensions().Width + 10f, 0.5f);
+            cancelButton.Left.Set(-buttonsWidth / 2 + saveButton.GetOuterDimensions().Width + 10f, 0.5f);
             Color cancelButtonColor = cancelButton.BackgroundColor;
             cancelButton.OnMouseOver += (evt, elm) => ((UIPanel)elm).BackgroundColor = Color.Lerp(cancelButtonColor, Color.White, 0.5f);
             cancelButton.OnMouseOut += (evt, elm) => ((UIPanel)elm).BackgroundColor = cancelButtonColor;
